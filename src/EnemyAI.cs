@@ -237,7 +237,7 @@ public class EnemyAI : CharacterActions {
 		PowerDashLogic();
 		StunLogic();
 		PowerAuraLogic();
-		Move(this.GetComponent<CharacterStats>().curSpeed);
+		Move(this.GetComponent<CharacterStats>().speed);
 		StepInMove();
 		FallMove();
 		DeadLogic();

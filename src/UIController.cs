@@ -100,12 +100,13 @@ public class UIController : MonoBehaviour {
 	
 	public void TriggerInterstitialAd()
 	{
-		
+		GameObject AdsObject = GameObject.Find("AdsController");
+		AdsObject.GetComponent<AdsController>().ShowInterstitial();
 	}
 	
 	public void MenuFacebook()
 	{
-
+		Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=https://play.google.com/store/apps/details?id=power.level.warrior");
 	}
 
 	public void MenuGoogle()
