@@ -89,6 +89,6 @@ namespace UnityEngine {
 		static System.Random random = new System.Random();
 		public static int seed { set { random = new System.Random(value); } }
 		public static int Range (int min, int max) { return max <= min ? min : random.Next(min, max); }
-		public static float Range (float min, float max) { return min + (float)random.NextDouble() * (max - min); }
+		public static float Range (float min, float max) { return min + random.Next(0, 1000001) / 1000000f * (max - min); }
 	}
 }

@@ -69,6 +69,7 @@ public class JobTests {
 		Assert.Contains(stage.spawnPoints, point => point.position == Play.Enemy.transform.position);
 
 		Assert.True(Play.Until(() => Program.windows.Contains("UI-Stage-Complete"), control: true));
+		Assert.True(Play.Player.GetComponent<CharacterStats>().HP_ratio < 1f);
 		foreach (string text in new[] { "Wave 1/2", "2", "1", "Wave 2/2", "Exp Bonus Over!" })
 			Assert.Contains(text, Program.texts);
 		Assert.True(DataManager.StageUnlocked(2));
