@@ -125,6 +125,7 @@ namespace UnityEngine {
 		string state;
 		float time;
 
+		// A new table, since clones share the prefab's clips.
 		public void AddClip (string name, float length, params (float time, string function, object argument)[] events) {
 			clips = new Dictionary<string, (float, (float, string, object)[])>(clips) { [name] = (length, events) };
 		}
