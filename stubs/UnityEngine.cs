@@ -18,11 +18,9 @@ namespace UnityEngine {
 		public static bool operator != (Object a, Object b) { return !(a == b); }
 		public override bool Equals (object o) { return (o == null || o is Object) && this == (Object)o; }
 		public override int GetHashCode () { return base.GetHashCode(); }
-		public override string ToString () { return name; }
 
 		public static Object Instantiate (Object original) {
 			if (original is GameObject g) return Host.Clone(g);
-			if (original is Component c) return Host.Clone(c.gameObject).GetComponent(c.GetType());
 			return original;
 		}
 
@@ -55,7 +53,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive (bool value) { active = value; }
@@ -111,11 +108,9 @@ namespace UnityEngine {
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public T GetComponent<T> () { return gameObject.GetComponent<T>(); }
-		public Component GetComponent (Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInParent<T> () { return gameObject.GetComponentInParent<T>(); }
 		public T GetComponentInChildren<T> () { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage (string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component {
@@ -149,7 +144,6 @@ namespace UnityEngine {
 			}
 		}
 		public Transform root { get { return parent == null ? this : parent.root; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild (int index) { return children[index]; }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
