@@ -110,6 +110,8 @@ public class AdsController : MonoBehaviour {
 	public void PlayRewardVideo(string rewardType){
 		if(Advertisement.isInitialized){
 			Advertisement.Show("rewardedVideoZone", new ShowOptions{resultCallback = result => {
+				// A skipped or failed video gives nothing.
+				if(result != ShowResult.Finished) return;
 				if(rewardType == "ExpBonus"){
 
 					// The exp bonus is granted only if it is not already active, so a repeat watch
@@ -176,7 +178,7 @@ public class AdsController : MonoBehaviour {
 			adCounter = 0;
 		}
 				
-		if(adCounter < 2){
+		if(adCounter < 0){
 			adCounter = 0;
 		}
 

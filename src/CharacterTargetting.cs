@@ -58,7 +58,9 @@ public class CharacterTargetting : MonoBehaviour {
     }
     public void AddTarget(Transform enemy)
     {
-        targets.Add(enemy);
+        // A player that starts first has found the enemy already when the enemy adds itself.
+        if (!targets.Contains(enemy))
+            targets.Add(enemy);
     }
 
     public void RemoveTarget(Transform enemy)

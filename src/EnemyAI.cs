@@ -162,7 +162,8 @@ public class EnemyAI : CharacterActions {
 					// At 10 energy or less the timer stays expired and the check repeats every
 					// frame.
 					if (this.GetComponent<CharacterStats>().curEnergy > 10f) {
-						TriggerTeleport();
+						if (trappedTP)
+							TriggerTeleport();
                         AITrappetControllerTimer = defaultAITrappedControllerTime;
                     }
 				}
@@ -574,7 +575,6 @@ public class EnemyAI : CharacterActions {
 
 			RaycastHit hit;
             Vector3 forward = transform.TransformDirection(Vector3.forward);
-            avoidTimer -= Time.deltaTime;
 
             if ( Physics.Raycast( transform.position + Vector3.up, forward, out hit) )
             {

@@ -15,10 +15,11 @@ namespace UnityEngine.Advertisements {
 	public static class Advertisement {
 		public static bool isSupported { get { return true; } }
 		public static bool isInitialized { get; set; }
+		public static ShowResult result = ShowResult.Finished; // how the host's viewer ends a video
 		public static void Initialize (string appId, bool testMode) { isInitialized = true; }
 		public static void Show (string zoneId, ShowOptions options) {
 			Console.WriteLine("Video ad shown: " + zoneId);
-			options.resultCallback(ShowResult.Finished);
+			options.resultCallback(result);
 		}
 	}
 }

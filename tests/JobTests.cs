@@ -2,6 +2,7 @@ using System.Linq;
 using GooglePlayGames;
 using NativeX.UnityPlugin;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -210,6 +211,12 @@ public class JobTests {
 		Play.Frames(2);
 		Assert.Single(targetting.targets);
 		Assert.DoesNotContain(near.transform, targetting.targets);
+
+		// A player that starts in the same frame as an enemy, before it, lists it once.
+		GameObject player = Object.Instantiate(Resources.Load("Characters/Rice")) as GameObject;
+		GameObject late = Play.Spawn(p.x + 3f, p.y);
+		Play.Frames(1);
+		Assert.Single(player.GetComponent<CharacterTargetting>().targets, t => t == late.transform);
 	}
 
 	[Fact]
@@ -243,6 +250,12 @@ public class JobTests {
 		ads.ShowInterstitial();
 		Assert.Equal(1, GoogleMobileAds.Api.InterstitialAd.shown);
 		Assert.Equal(1, NativeXPlugin.shown);
+
+		// The turn counter counts to 2 and starts again.
+		foreach (int turn in new[] { 1, 2, 0 }) {
+			ads.IncrementAd();
+			Assert.Equal(turn, PlayerPrefs.GetInt("AdTurn"));
+		}
 	}
 
 	[Fact]
@@ -252,6 +265,10 @@ public class JobTests {
 		Assert.True(video.iconExpBonus.activeSelf);
 		Assert.False(video.iconPlusEnergy.activeSelf);
 		Assert.True(video.playRewardVideoButton.activeSelf);
+		Advertisement.result = ShowResult.Skipped;
+		video.PlayRewardVideo();
+		Assert.False(AdsController.RewardActive());
+		Advertisement.result = ShowResult.Finished;
 		video.PlayRewardVideo();
 		Play.Ads.PlayRewardVideo("ExpBonus");
 		Play.Frames(1);

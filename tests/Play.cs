@@ -22,6 +22,7 @@ static class Play {
 		InterstitialAd.shown = 0;
 		NativeXPlugin.shown = 0;
 		Advertisement.isInitialized = false;
+		Advertisement.result = ShowResult.Finished;
 		PlayGamesPlatform.refuseSignIn = false;
 		((PlayGamesLocalUser)PlayGamesPlatform.Instance.localUser).authenticated = false;
 		PlayGamesPlatform.Instance.scores.Clear();
