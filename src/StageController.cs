@@ -119,7 +119,7 @@ public class StageController : MonoBehaviour {
 		if(PlayerPrefs.GetString("NewGame") != "true"){
 
 			UIController.GlobalPauseGame();
-			GameObject movesList = Instantiate (Resources.Load ("UI/UI-MovesList")) as GameObject;
+			Instantiate (Resources.Load ("UI/UI-MovesList"));
 			adsController.BannerShow();
 			PlayerPrefs.SetString("NewGame", "true");
 
@@ -188,9 +188,9 @@ public class StageController : MonoBehaviour {
 										
 						if(DataManager.GetSelectedStage() < DataManager.StageCap()){
 							if(DataManager.GetGameEnergy() > 0){
-								Instantiate(Resources.Load("UI/UI-Stage-Complete") as GameObject);
+								Instantiate(Resources.Load("UI/UI-Stage-Complete"));
 							}else{
-								Instantiate(Resources.Load("UI/UI-Stage-Complete-E") as GameObject);
+								Instantiate(Resources.Load("UI/UI-Stage-Complete-E"));
 							}
 
 							// A tier is only advanced while the stage is below the cap.
@@ -199,7 +199,7 @@ public class StageController : MonoBehaviour {
 							}
 
 						}else{
-						    Instantiate(Resources.Load("UI/UI-Stage-Complete-Final") as GameObject);
+						    Instantiate(Resources.Load("UI/UI-Stage-Complete-Final"));
 						}
 				
 							DataManager.UnlockStage();
@@ -211,9 +211,9 @@ public class StageController : MonoBehaviour {
 					if(failed && !triggerWindow){
 						
 						if(DataManager.GetGameEnergy() > 0){
-							Instantiate(Resources.Load("UI/UI-Stage-Failed") as GameObject);
+							Instantiate(Resources.Load("UI/UI-Stage-Failed"));
 						}else{
-							Instantiate(Resources.Load("UI/UI-Stage-Failed-E") as GameObject);
+							Instantiate(Resources.Load("UI/UI-Stage-Failed-E"));
 						}
 						
 						triggerWindow = true;
