@@ -196,12 +196,12 @@ public class CharacterStats : MonoBehaviour {
                     enemyHub.SetActive(false);
             }
 
-            #region magic Number
+            #region Hub Timer Reset
 			hubUpdateTimer = hubUpdateTimerReset;
         }
 		#endregion
 
-        #region Exp Number
+        #region Level Up Key
         // Player only, below the cap: Space adds exactly one level's exp plus 1000 currency.
         if (this.gameObject.tag == "Player" && level < DataManager.LevelCap () ) {
             if (Input.GetKeyDown(KeyCode.Space)) {
