@@ -15,7 +15,7 @@ static class Fight {
 	}
 }
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the gameplay rests on.</summary>
 public class RuleTests {
 
 	[Theory]

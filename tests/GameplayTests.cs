@@ -6,8 +6,8 @@ using UnityEngine.Advertisements;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One test a job, from the menu of the start as a player reaches it.</summary>
-public class JobTests {
+/// <summary>One test for each thing the game does, from the menu of the start as a player reaches it.</summary>
+public class GameplayTests {
 
 	[Fact]
 	public void AFirstStartSeedsTheSaveOnce () {
